@@ -159,7 +159,7 @@ namespace BelreRia.BelreRia.CMSModules.Importers
                         catch (Exception ex)
                         {
                             var errorMessage = string.Format("Failed to resolve macro [{0}] (Data '{1}'; Column Header: {2}; Class: {3}).",
-                                columnMapping.MacroExpression, rowData[columnMapping.ColumnHeader], columnMapping.ColumnHeader, profileClassToMap);
+                                columnMapping.MacroExpression, rowData.ContainsKey(columnMapping.ColumnHeader) ? rowData[columnMapping.ColumnHeader] : null, columnMapping.ColumnHeader, profileClassToMap);
                             EventLogProvider.LogException(ImportHelper.EVENTSOURCE, "SETMACROVALUE", ex, SiteContext.CurrentSiteID, errorMessage);
                         }
                         break;
