@@ -90,13 +90,14 @@ namespace BelreRia.Tests
         public void ProductRowsMatchedOnAPageFieldUpdateTheSameSkuAndPage()
         {
             string product = DefineClass("product", "Code");
+            string code = Guid.NewGuid().ToString("N");
             ProfileInfo profile = Profile(product, "Code", "Code", "Name");
             Map(profile, "Code", "Code");
             Map(profile, "Name", "SKUName");
             var importer = new SkuTreeNodeImporter();
 
-            Assert.True(importer.Execute(Row("Code=X1", "Name=Lamp"), profile.ProfileID));
-            Assert.True(importer.Execute(Row("Code=X1", "Name=Light"), profile.ProfileID));
+            Assert.True(importer.Execute(Row("Code=" + code, "Name=Lamp"), profile.ProfileID));
+            Assert.True(importer.Execute(Row("Code=" + code, "Name=Light"), profile.ProfileID));
 
             TreeNode node = Assert.Single(DocumentHelper.GetDocuments(product).TypedResult);
             Assert.Equal("Light", SKUInfoProvider.GetSKUInfo(node.NodeSKUID).SKUName);

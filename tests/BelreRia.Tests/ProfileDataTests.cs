@@ -58,7 +58,7 @@ namespace BelreRia.Tests
         {
             var profile = new ProfileInfo { ProfileDisplayName = "Crud", ProfileCodeName = "crud", ProfileClassToMap = "cms.user" };
             ProfileInfoProvider.SetProfileInfo(profile);
-            var column = new ProfileColumnInfo { ProfileColumnName = "Email", ProfileColumnDisplayName = "E-mail", ProfileColumnProfileID = profile.ProfileID, ProfileColumnOrder = 1 };
+            var column = new ProfileColumnInfo { ProfileColumnName = "CrudEmail", ProfileColumnDisplayName = "E-mail", ProfileColumnProfileID = profile.ProfileID, ProfileColumnOrder = 1 };
             ProfileColumnInfoProvider.SetProfileColumnInfo(column);
             var mapping = new MappedColumnInfo { MappedColumnProfileID = profile.ProfileID, MappedColumnProfileColumnID = column.ProfileColumnID, MappedColumnFieldToAssign = "Email" };
             MappedColumnInfoProvider.SetMappedColumnInfo(mapping);
@@ -68,7 +68,7 @@ namespace BelreRia.Tests
             Assert.True(byId.ProfileCreateObject);
             Assert.NotEqual(System.Guid.Empty, byId.ProfileGuid);
             Assert.Equal(profile.ProfileID, ProfileInfoProvider.GetProfileInfo("crud").ProfileID);
-            Assert.Equal(column.ProfileColumnID, ProfileColumnInfoProvider.GetProfileColumnInfo("Email").ProfileColumnID);
+            Assert.Equal(column.ProfileColumnID, ProfileColumnInfoProvider.GetProfileColumnInfo("CrudEmail").ProfileColumnID);
             Assert.Equal("celldata", MappedColumnInfoProvider.GetMappedColumnInfo(mapping.MappedColumnID).MappedColumnInputType);
 
             byId.ProfileCanUpdateObject = false;

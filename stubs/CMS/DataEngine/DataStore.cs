@@ -35,29 +35,32 @@ namespace CMS.DataEngine
 
 
         /// <summary>
-        /// Reads the data file, then makes the classes of the info types and the host's own classes.
+        /// Makes the classes of the info types and the host's own classes, then reads the data file:
+        /// first its classes, so that each has its table, then every row, as the columns' types.
         /// </summary>
         internal static void Start(string file, IEnumerable<RegisterObjectTypeAttribute> objectTypes)
         {
             lock (sync)
             {
                 data = new DataSet("CMS");
+                CreateClasses(objectTypes);
                 if (file != null && File.Exists(file))
                 {
-                    data.ReadXml(file, XmlReadMode.ReadSchema);
-                }
-
-                Register(typeof(DataClassInfo), DataClassInfo.OBJECT_TYPE);
-                foreach (RegisterObjectTypeAttribute objectType in objectTypes)
-                {
-                    Register(objectType.Type, objectType.ObjectType);
-                }
-                EnsureClass("cms.document", DOCUMENT_FORM, false);
-                EnsureClass("cms.root", "<form />", true);
-                EnsureClass("cms.eventlog", EVENTLOG_FORM, false);
-                foreach (DataClassInfo dataClass in Classes())
-                {
-                    EnsureTable(dataClass);
+                    var saved = new DataSet();
+                    saved.ReadXml(file);
+                    DataTable savedClasses = saved.Tables[DataClassInfo.OBJECT_TYPE];
+                    foreach (DataRow row in savedClasses == null ? new DataRow[0] : savedClasses.Select())
+                    {
+                        var dataClass = new DataClassInfo();
+                        foreach (DataColumn column in savedClasses.Columns)
+                        {
+                            dataClass.SetValue(column.ColumnName, row[column]);
+                        }
+                        EnsureTable(dataClass);
+                    }
+                    data.Clear();
+                    data.ReadXml(file, XmlReadMode.IgnoreSchema);
+                    CreateClasses(objectTypes);
                 }
 
                 if (data.Tables["cms.root"].Rows.Count == 0)
@@ -78,6 +81,19 @@ namespace CMS.DataEngine
                 dataFile = file;
                 Write();
             }
+        }
+
+
+        private static void CreateClasses(IEnumerable<RegisterObjectTypeAttribute> objectTypes)
+        {
+            Register(typeof(DataClassInfo), DataClassInfo.OBJECT_TYPE);
+            foreach (RegisterObjectTypeAttribute objectType in objectTypes)
+            {
+                Register(objectType.Type, objectType.ObjectType);
+            }
+            EnsureClass("cms.document", DOCUMENT_FORM, false);
+            EnsureClass("cms.root", "<form />", true);
+            EnsureClass("cms.eventlog", EVENTLOG_FORM, false);
         }
 
 
@@ -126,7 +142,7 @@ namespace CMS.DataEngine
             {
                 fields = new[] { new KeyValuePair<string, Type>("ItemID", typeof(int)) }.Concat(fields);
             }
-            EnsureTable(dataClass.ClassName, fields, TypeInfo(dataClass.ClassName).IDColumn);
+            EnsureTable(dataClass.ClassName, fields, IdColumn(dataClass));
         }
 
 
@@ -178,8 +194,7 @@ namespace CMS.DataEngine
 
 
         /// <summary>
-        /// The registered type info of a class, else one with the class's ID column: NodeID for page
-        /// types, ItemID for custom tables and forms, else its first field.
+        /// The registered type info of a class, else one with the class's ID column.
         /// </summary>
         internal static ObjectTypeInfo TypeInfo(string className)
         {
@@ -194,10 +209,24 @@ namespace CMS.DataEngine
             {
                 throw new InvalidOperationException(string.Format("Class '{0}' does not exist.", className));
             }
-            string idColumn = dataClass.ClassIsDocumentType ? "NodeID"
+            return new ObjectTypeInfo(null, className, dataClass.ClassName, IdColumn(dataClass), null, null, null, null, null, null, null, null);
+        }
+
+
+        /// <summary>
+        /// The registered type info's ID column, else NodeID for page types, ItemID for custom tables
+        /// and forms, else the first field.
+        /// </summary>
+        private static string IdColumn(DataClassInfo dataClass)
+        {
+            ObjectTypeInfo typeInfo;
+            if (typeInfos.TryGetValue(dataClass.ClassName, out typeInfo))
+            {
+                return typeInfo.IDColumn;
+            }
+            return dataClass.ClassIsDocumentType ? "NodeID"
                 : (dataClass.ClassIsCustomTable || dataClass.ClassIsForm) ? "ItemID"
                 : Fields(dataClass.ClassFormDefinition).First().Key;
-            return new ObjectTypeInfo(null, className, dataClass.ClassName, idColumn, null, null, null, null, null, null, null, null);
         }
 
 
@@ -411,7 +440,7 @@ namespace CMS.DataEngine
         {
             if (dataFile != null)
             {
-                data.WriteXml(dataFile, XmlWriteMode.WriteSchema);
+                data.WriteXml(dataFile);
             }
         }
     }
