@@ -9,6 +9,7 @@ using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 
 using OfficeOpenXml;
@@ -54,16 +55,16 @@ namespace BelreRia.Tests
 
 
         [Fact]
-        public void TheSampleFileHasTheProfileColumnsAndTheirSamples()
+        public async Task TheSampleFileHasTheProfileColumnsAndTheirSamples()
         {
             Assert.DoesNotContain("<input type=\"submit\" name=\"ProfileDownloadSample$btnDownloadSample\"", site.Get("/EditProfile.aspx?profileid=2"));
             var fields = HiddenFields(site.Get("/EditProfile.aspx?profileid=1"));
             fields["ProfileDownloadSample$btnDownloadSample"] = "Download sample file";
 
-            HttpResponseMessage response = site.Client.PostAsync("/EditProfile.aspx?profileid=1", new FormUrlEncodedContent(fields)).Result;
+            HttpResponseMessage response = await site.Client.PostAsync("/EditProfile.aspx?profileid=1", new FormUrlEncodedContent(fields));
 
             Assert.Equal("attachment; filename=contacts.xlsx", response.Content.Headers.GetValues("Content-Disposition").Single());
-            using (var package = new ExcelPackage(response.Content.ReadAsStreamAsync().Result))
+            using (var package = new ExcelPackage(await response.Content.ReadAsStreamAsync()))
             {
                 ExcelWorksheet sheet = package.Workbook.Worksheets.Single();
                 Assert.Equal("Contacts", sheet.Name);

@@ -5,7 +5,6 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Web.Hosting;
 
 namespace CMS.DataEngine
 {
@@ -30,10 +29,6 @@ namespace CMS.DataEngine
                 initialized = true;
 
                 string file = ConfigurationManager.AppSettings["CMSDataFile"] ?? Environment.GetEnvironmentVariable("CMSDataFile");
-                if (!string.IsNullOrEmpty(file) && file.StartsWith("~"))
-                {
-                    file = HostingEnvironment.MapPath(file);
-                }
 
                 List<Assembly> assemblies = ApplicationAssemblies();
                 DataStore.Start(string.IsNullOrEmpty(file) ? null : file, assemblies.SelectMany(a => a.GetCustomAttributes<RegisterObjectTypeAttribute>()));

@@ -109,7 +109,7 @@ namespace CMS.DataEngine
                 .Where(p => p.IsDefined(typeof(DatabaseFieldAttribute), true))
                 .Select(p => new XElement("field",
                     new XAttribute("column", p.Name),
-                    new XAttribute("columntype", ColumnTypes.First(t => t.Value == (Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType)).Key)));
+                    new XAttribute("columntype", ColumnTypes.First(t => t.Value == p.PropertyType).Key)));
             EnsureClass(typeInfo.ObjectClassName, new XElement("form", fields).ToString(SaveOptions.DisableFormatting), false);
         }
 
