@@ -199,17 +199,24 @@ namespace CMS.DataEngine
         internal static ObjectTypeInfo TypeInfo(string className)
         {
             ObjectTypeInfo typeInfo;
-            if (typeInfos.TryGetValue(className, out typeInfo))
-            {
-                return typeInfo;
-            }
+            return typeInfos.TryGetValue(className, out typeInfo) ? typeInfo : TypeInfo(ExistingClass(className));
+        }
 
+
+        private static ObjectTypeInfo TypeInfo(DataClassInfo dataClass)
+        {
+            return new ObjectTypeInfo(null, dataClass.ClassName, dataClass.ClassName, IdColumn(dataClass), null, null, null, null, null, null, null, null);
+        }
+
+
+        private static DataClassInfo ExistingClass(string className)
+        {
             DataClassInfo dataClass = Class(className);
             if (dataClass == null)
             {
                 throw new InvalidOperationException(string.Format("Class '{0}' does not exist.", className));
             }
-            return new ObjectTypeInfo(null, className, dataClass.ClassName, IdColumn(dataClass), null, null, null, null, null, null, null, null);
+            return dataClass;
         }
 
 
@@ -264,8 +271,8 @@ namespace CMS.DataEngine
                 return (BaseInfo)Activator.CreateInstance(type);
             }
 
-            ObjectTypeInfo typeInfo = TypeInfo(className);
-            DataClassInfo dataClass = Class(className);
+            DataClassInfo dataClass = ExistingClass(className);
+            ObjectTypeInfo typeInfo = TypeInfo(dataClass);
             if (dataClass.ClassIsDocumentType)
             {
                 return dataClass.ClassIsProduct ? new SKUTreeNode(typeInfo) : new TreeNode(typeInfo);
