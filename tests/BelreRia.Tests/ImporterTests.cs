@@ -181,7 +181,7 @@ namespace BelreRia.Tests
             ProfileInfo profile = Profile("cms.user", "UserName", "Login", "Mail");
             MappedColumnInfo fixedValue = Map(profile, null, "FirstName", "static", "Ann");
             Map(profile, "Mail", "Email");
-            Assert.Null(BaseImporter.GetColumnMappings(Profile("cms.user", "UserName", "Login").ProfileID));
+            Assert.True(new DataClassImporter().Execute(Row("Login=" + Guid.NewGuid().ToString("N")), Profile("cms.user", "UserName", "Login").ProfileID));
             int logged = Logged("GetColumnMappings");
 
             ProfileColumnInfoProvider.DeleteProfileColumnInfo(ProfileColumnInfoProvider.GetProfileColumns().WhereEquals("ProfileColumnProfileID", profile.ProfileID).WhereEquals("ProfileColumnName", "Mail").FirstObject);
@@ -200,17 +200,30 @@ namespace BelreRia.Tests
             Map(tableProfile, "Name", "Name");
             Map(tableProfile, "Amount", "Amount");
             Map(tableProfile, null, "Missing", "static", "x");
-            string page = DefineClass("page", "Code", "Size:integer");
-            ProfileInfo pageProfile = Profile(page, "Code", "Code");
-            Map(pageProfile, null, "Size", "macro", "{% \"large\" %}");
             int failed = Logged("SETVALUE") + Logged("SETMACROVALUE");
 
             Assert.True(new CustomTableImporter().Execute(Row("Code=F1", "Name=Ann", "Amount=many"), tableProfile.ProfileID));
-            Assert.True(new TreeNodeImporter().Execute(Row("Code=F2"), pageProfile.ProfileID));
 
-            Assert.Equal(failed + 3, Logged("SETVALUE") + Logged("SETMACROVALUE"));
+            Assert.Equal(failed + 2, Logged("SETVALUE") + Logged("SETMACROVALUE"));
             Assert.Equal("Ann", CustomTableItemProvider.GetItems(table).FirstObject.GetValue("Name"));
-            Assert.Single(DocumentHelper.GetDocuments(page).TypedResult);
+
+            // A cell mapping whose header the row lacks, and a failing macro with no column at all.
+            var profiles = new Dictionary<IBaseImporter, ProfileInfo>
+            {
+                { new DataClassImporter(), Profile("cms.user", "UserName", "Code", "Note") },
+                { new TreeNodeImporter(), Profile(DefineClass("page", "Code"), "Code", "Code", "Note") },
+                { new SkuTreeNodeImporter(), Profile(DefineClass("product", "Code"), "Code", "Code", "Note") },
+                { new CustomTableImporter(), Profile(DefineClass("table", "Code"), "Code", "Code", "Note") },
+                { new BizFormImporter(), Profile(DefineClass("form", "Code"), "Code", "Code", "Note") },
+            };
+            failed = Logged("SETVALUE") + Logged("SETMACROVALUE");
+            foreach (var pair in profiles)
+            {
+                Map(pair.Value, "Note", "Missing");
+                Map(pair.Value, null, "Missing", "macro", "{% \"x\" %}");
+                Assert.True(pair.Key.Execute(Row("Code=" + Guid.NewGuid().ToString("N")), pair.Value.ProfileID));
+            }
+            Assert.Equal(failed + 10, Logged("SETVALUE") + Logged("SETMACROVALUE"));
         }
 
 

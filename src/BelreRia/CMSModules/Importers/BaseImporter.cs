@@ -37,12 +37,12 @@ namespace BelreRia.BelreRia.CMSModules.Importers
         {
             // Loads every mapping row of the profile in one query before building the list.
             List<MappedColumnInfo> tmpMapping = MappedColumnInfoProvider.GetMappedColumns().WhereEquals("MappedColumnProfileID", profileId).TypedResult.ToList();
-            // Returning null rather than an empty list means callers that loop over the result
-            // throw when a profile has no mappings.
+            // A profile with no mappings is logged and gets an empty list, so its rows are still
+            // imported with their identifier alone.
             if (!tmpMapping.Any())
             {
                 EventLogProvider.LogException(BaseImporter.EVENTSOURCE, "GetColumnMappings", new Exception(), CMS.SiteProvider.SiteContext.CurrentSiteID, string.Format("No mapped columns for profile ID:'{0}'", profileId));
-                return null;
+                return new List<Models.ColumnMapping>();
             }
             List<Models.ColumnMapping> mappings = new List<Models.ColumnMapping>();
             foreach (MappedColumnInfo mapped_column in tmpMapping)

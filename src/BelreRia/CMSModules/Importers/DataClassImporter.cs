@@ -127,7 +127,7 @@ namespace BelreRia.BelreRia.CMSModules.Importers
                         catch (Exception exc)
                         {
                             string msg = string.Format("Failed to set value of '{0}' to {1}.{2} (Column Header: {3}).",
-                                                        rowData[mapping.ColumnHeader],
+                                                        rowData.ContainsKey(mapping.ColumnHeader) ? rowData[mapping.ColumnHeader] : null,
                                                         dataClass,
                                                         mapping.MappedField,
                                                         mapping.ColumnHeader);

@@ -177,7 +177,7 @@ namespace BelreRia.BelreRia.CMSModules.Importers
                         catch (Exception ex)
                         {
                             var errorMessage = string.Format("Failed to set value of '{0}' to {1}.{2} (Column Header: {3}).", 
-                                rowData[columnMapping.ColumnHeader], profileClassToMap, columnMapping.MappedField, columnMapping.ColumnHeader);
+                                rowData.ContainsKey(columnMapping.ColumnHeader) ? rowData[columnMapping.ColumnHeader] : null, profileClassToMap, columnMapping.MappedField, columnMapping.ColumnHeader);
                             EventLogProvider.LogException(ImportHelper.EVENTSOURCE, "SETVALUE", ex, SiteContext.CurrentSiteID, errorMessage);
                         }
                         break;
