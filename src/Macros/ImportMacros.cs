@@ -83,8 +83,9 @@ namespace BelreRia.Macros
 
         public static List<string> CustomGetClassFieldsByProfile_Internal(int profileId)
         {
-            // No null check is made on the profile, so an ID with no profile throws here.
+            // An ID with no profile gives an empty list, as an unknown class does.
             ProfileInfo profile = ProfileInfoProvider.GetProfileInfo(profileId);
+            if (profile == null) return new List<string>();
             return CustomGetClassFields_Internal(profile.ProfileClassToMap);
         }
 

@@ -50,6 +50,7 @@ namespace BelreRia.Tests
             ProfileInfoProvider.SetProfileInfo(profile);
 
             Assert.Equal("Code\nName", Resolve("{% CustomGetClassFieldsByProfile(" + profile.ProfileID + ") %}"));
+            Assert.Equal("", Resolve("{% CustomGetClassFieldsByProfile(0) %}"));
         }
 
 
