@@ -90,8 +90,8 @@ namespace BelreRia.Pages
     }
 
     /// <summary>
-    /// Every upload lands in the same import.xlsx path, so two imports at once would write to the
-    /// same file.
+    /// Every upload gets a file of its own in the temp folder, so two imports at once never share
+    /// one.
     /// </summary>
     private void FileUploadXlsx(FileUpload file)
     {
@@ -101,15 +101,15 @@ namespace BelreRia.Pages
         var directoryInfo = Directory.Exists(Server.MapPath(TempDirectory));
         if (!directoryInfo) Directory.CreateDirectory(Server.MapPath(TempDirectory));
 
-        // If saving fails, xlsxFile may still hold this path, and the read below then reports the
-        // error for a file that was never written.
-        xlsxFile = Server.MapPath(TempDirectory + "/import.xlsx");
+        // If saving fails, the error is shown and nothing is read.
+        xlsxFile = Server.MapPath(TempDirectory + "/import-" + Guid.NewGuid().ToString("N") + ".xlsx");
         file.SaveAs(xlsxFile);
       }
       catch (Exception x)
       {
         lblError.Text = string.Format("An error was encountered saving file to {0}: {1}", TempDirectory, x.Message);
         EventLogProvider.LogException("BelreRia", "FILEUPLOAD", x);
+        return;
       }
 
       try
