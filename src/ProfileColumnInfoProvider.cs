@@ -93,7 +93,7 @@ namespace BelreRia
 		/// Moves the object up in the order.
 		/// </summary>
 		/// <param name="infoObj">Object to move up.</param>
-		public static void MoveIndustryUp(ProfileColumnInfo infoObj)
+		public static void MoveProfileColumnUp(ProfileColumnInfo infoObj)
 		{
 			// Swaps position using the order column set in the type info, so the object must
 			// already be saved with a parent profile.
@@ -105,7 +105,7 @@ namespace BelreRia
 		/// Moves the object down in the order.
 		/// </summary>
 		/// <param name="infoObj">Object to move down.</param>
-		public static void MoveIndustryDown(ProfileColumnInfo infoObj)
+		public static void MoveProfileColumnDown(ProfileColumnInfo infoObj)
 		{
 			// Counterpart of moving up; moves the column one place later in its profile's order.
 			infoObj.Generalized.MoveObjectDown();

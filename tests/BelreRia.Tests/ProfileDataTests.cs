@@ -99,12 +99,12 @@ namespace BelreRia.Tests
             System.Func<string> order = () => string.Concat(ProfileColumnInfoProvider.GetProfileColumns()
                 .WhereEquals("ProfileColumnProfileID", profile.ProfileID).OrderBy("ProfileColumnOrder").TypedResult.Select(c => c.ProfileColumnName));
 
-            ProfileColumnInfoProvider.MoveIndustryUp(columns[1]);
+            ProfileColumnInfoProvider.MoveProfileColumnUp(columns[1]);
             Assert.Equal("BAC", order());
-            ProfileColumnInfoProvider.MoveIndustryDown(columns[1]);
-            ProfileColumnInfoProvider.MoveIndustryDown(columns[1]);
+            ProfileColumnInfoProvider.MoveProfileColumnDown(columns[1]);
+            ProfileColumnInfoProvider.MoveProfileColumnDown(columns[1]);
             Assert.Equal("ACB", order());
-            ProfileColumnInfoProvider.MoveIndustryDown(columns[1]);
+            ProfileColumnInfoProvider.MoveProfileColumnDown(columns[1]);
             Assert.Equal("ACB", order());
             Assert.Equal(2, ProfileColumnInfoProvider.GetProfileColumnInfo("Elsewhere").ProfileColumnOrder);
         }
