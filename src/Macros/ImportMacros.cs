@@ -66,19 +66,19 @@ namespace BelreRia.Macros
         /// </summary>
         public static List<string> CustomGetClassFields_Internal(string className)
         {
-            List<string> tmpList = new List<string>();
+            List<string> fields = new List<string>();
             DataClassInfo import_class = DataClassInfoProvider.GetDataClassInfo(className);
             if (import_class != null)
             {
-                tmpList.AddRange(ClassStructureInfo.GetColumns(new string[] { className }));
+                fields.AddRange(ClassStructureInfo.GetColumns(new string[] { className }));
                 if (import_class.ClassIsDocumentType)
                 {
                     if (import_class.ClassIsProduct)
-                        tmpList.AddRange(ClassStructureInfo.GetColumns(new string[] { "ecommerce.sku" }));
-                    tmpList.AddRange(ClassStructureInfo.GetColumns(new string[] { "cms.document" }));
+                        fields.AddRange(ClassStructureInfo.GetColumns(new string[] { "ecommerce.sku" }));
+                    fields.AddRange(ClassStructureInfo.GetColumns(new string[] { "cms.document" }));
                 }
             }
-            return tmpList;
+            return fields;
         }
 
         public static List<string> CustomGetClassFieldsByProfile_Internal(int profileId)

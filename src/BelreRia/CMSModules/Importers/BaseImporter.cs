@@ -36,16 +36,16 @@ namespace BelreRia.BelreRia.CMSModules.Importers
         public static List<Models.ColumnMapping> GetColumnMappings(int profileId)
         {
             // Loads every mapping row of the profile in one query before building the list.
-            List<MappedColumnInfo> tmpMapping = MappedColumnInfoProvider.GetMappedColumns().WhereEquals("MappedColumnProfileID", profileId).TypedResult.ToList();
+            List<MappedColumnInfo> mapped_columns = MappedColumnInfoProvider.GetMappedColumns().WhereEquals("MappedColumnProfileID", profileId).TypedResult.ToList();
             // A profile with no mappings is logged and gets an empty list, so its rows are still
             // imported with their identifier alone.
-            if (!tmpMapping.Any())
+            if (!mapped_columns.Any())
             {
                 EventLogProvider.LogException(BaseImporter.EVENTSOURCE, "GetColumnMappings", new Exception(), CMS.SiteProvider.SiteContext.CurrentSiteID, string.Format("No mapped columns for profile ID:'{0}'", profileId));
                 return new List<Models.ColumnMapping>();
             }
             List<Models.ColumnMapping> mappings = new List<Models.ColumnMapping>();
-            foreach (MappedColumnInfo mapped_column in tmpMapping)
+            foreach (MappedColumnInfo mapped_column in mapped_columns)
             {
                 Models.InputType input_type;
                 // Any input type other than "static" or "macro", including null, counts as cell

@@ -31,10 +31,10 @@ namespace BelreRia.BelreRia.CMSModules.Importers
             var profileClassToMap = profileDetails.ProfileClassToMap;
             var columnMappings = BaseImporter.GetColumnMappings(profileId);
 
-            var uniGridColumn = ProfileColumnInfoProvider.GetProfileColumnInfo(profileDetails.ProfileColumnIdentifier);
+            var identifierColumn = ProfileColumnInfoProvider.GetProfileColumnInfo(profileDetails.ProfileColumnIdentifier);
             // The identifier comes from the spreadsheet column the profile names as its key. A row
             // without that header throws KeyNotFoundException here.
-            var identifierValue = rowData[uniGridColumn.ProfileColumnName];
+            var identifierValue = rowData[identifierColumn.ProfileColumnName];
 
             // Identify what type of object we need to import (SKU or Type class.. or both?)
             var skuColumns = ClassStructureInfo.GetColumns("ecommerce.sku");

@@ -29,8 +29,8 @@ namespace BelreRia.BelreRia.CMSModules.Importers
             var columnMappings = BaseImporter.GetColumnMappings(profileId);
 
             // Find existing Page in CMS
-            var uniGridColumn = ProfileColumnInfoProvider.GetProfileColumnInfo(profileDetails.ProfileColumnIdentifier);
-            var identifierValue = rowData[uniGridColumn.ProfileColumnName];
+            var identifierColumn = ProfileColumnInfoProvider.GetProfileColumnInfo(profileDetails.ProfileColumnIdentifier);
+            var identifierValue = rowData[identifierColumn.ProfileColumnName];
             // The lookup is not restricted to the current site, and it takes the first match when
             // several pages share the identifier value.
             var pageQuery = DocumentHelper.GetDocuments(profileClassToMap)
