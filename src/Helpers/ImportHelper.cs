@@ -169,7 +169,7 @@ namespace BelreRia.Helpers
         /// </summary>
         public static bool ValidateSpreadsheetFormat(List<string> columnHeaders, int profileId)
         {
-            var profileColumns = ProfileColumnInfoProvider.GetProfileColumns().WhereEquals("ProfileColumnProfileID", profileId).OrderBy(new string[] { "ProfileColumnOrder" }).TypedResult.ToList();
+            var profileColumns = ProfileColumnInfoProvider.GetProfileColumns().WhereEquals("ProfileColumnProfileID", profileId).OrderBy("ProfileColumnOrder").TypedResult.ToList();
 
             if (columnHeaders.Count != profileColumns.Count)
             {

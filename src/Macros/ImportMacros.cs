@@ -70,12 +70,12 @@ namespace BelreRia.Macros
             DataClassInfo import_class = DataClassInfoProvider.GetDataClassInfo(className);
             if (import_class != null)
             {
-                fields.AddRange(ClassStructureInfo.GetColumns(new string[] { className }));
+                fields.AddRange(ClassStructureInfo.GetColumns(className));
                 if (import_class.ClassIsDocumentType)
                 {
                     if (import_class.ClassIsProduct)
-                        fields.AddRange(ClassStructureInfo.GetColumns(new string[] { "ecommerce.sku" }));
-                    fields.AddRange(ClassStructureInfo.GetColumns(new string[] { "cms.document" }));
+                        fields.AddRange(ClassStructureInfo.GetColumns("ecommerce.sku"));
+                    fields.AddRange(ClassStructureInfo.GetColumns("cms.document"));
                 }
             }
             return fields;

@@ -98,8 +98,7 @@ namespace BelreRia.Pages
       var xlsxFile = "";
       try
       {
-        var directoryInfo = Directory.Exists(Server.MapPath(TempDirectory));
-        if (!directoryInfo) Directory.CreateDirectory(Server.MapPath(TempDirectory));
+        if (!Directory.Exists(Server.MapPath(TempDirectory))) Directory.CreateDirectory(Server.MapPath(TempDirectory));
 
         // If saving fails, the error is shown and nothing is read.
         xlsxFile = Server.MapPath(TempDirectory + "/import-" + Guid.NewGuid().ToString("N") + ".xlsx");
@@ -244,8 +243,7 @@ namespace BelreRia.Pages
 
     private string GetHeader(int col, ExcelWorksheet sheet)
     {
-      string headerValue = sheet.Cells[sheet.Dimension.Start.Row, col].Text.Trim();
-      return headerValue;
+      return sheet.Cells[sheet.Dimension.Start.Row, col].Text.Trim();
     }
 
     private void ShowText(string text)
