@@ -44,7 +44,7 @@ namespace BelreRia.Controls
       }
       catch (Exception ex)
       {
-        string errorMessage = string.Format("DownloadSampleFile Form control can only be used for {0} class.", "belreria.profile");
+        string errorMessage = string.Format("DownloadSampleFile Form control can only be used for {0} class.", ProfileInfo.OBJECT_TYPE);
         EventLogProvider.LogException("FormControl", "DOWNLOADSAMPLEFILE", ex, SiteContext.CurrentSiteID, errorMessage);
         btnDownloadSample.Visible = false;
         return;
